@@ -103,7 +103,13 @@ namespace Nit.Pelsario.Comm.MacroManager
 			{
                 if (OnMacroError != null)
                     OnMacroError(error);
-
+			}
+			catch (Exception ex)
+			{
+				throw ex;
+			}
+			finally
+			{
                 // The flag is cleared only after subscribers have run, so a subscriber that calls
                 // Execute from inside OnMacroError still gets the "already running" exception.
                 this.macroInExecution = false;
@@ -114,10 +120,6 @@ namespace Nit.Pelsario.Comm.MacroManager
                     macroObjInExecution.OnInternalMacroError -= new Macro.OnInternalMacroErrorEventHandler(macro_OnInternalMacroError);
                     macroObjInExecution = null;
                 }
-			}
-			catch (Exception ex)
-			{
-				throw ex;
 			}
         }
     }

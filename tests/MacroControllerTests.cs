@@ -45,6 +45,17 @@ namespace Nit.Pelsario.Comm.Tests
         }
 
         [Fact]
+        public void ThrowingErrorSubscriberLeavesControllerFree()
+        {
+            controller.OnMacroError += delegate(Core.Core.Error error) { throw new InvalidOperationException("subscriber failed"); };
+
+            Assert.Throws<InvalidOperationException>(delegate() { controller.Execute(controller.CreateMacro("")); });
+
+            Assert.True(controller.Execute(controller.CreateMacro("Logout")));
+            Assert.Single(errors);
+        }
+
+        [Fact]
         public void ExecuteFromResultSubscriberIsRefused()
         {
             Exception refused = null;
